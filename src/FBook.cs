@@ -115,7 +115,7 @@ public static class FBook
 		 var wwwForm = new WWWForm();
         wwwForm.AddField("access_token", AccessToken.CurrentAccessToken.TokenString);
 		wwwForm.AddField("link", Common.appConfig.getFacebookInfoProperty( "AppLink" ) + (payLoad == null ? string.Empty : "?" + payLoad));
-		wwwForm.AddField("picture", shareImage == null ? Common.appConfig.getFacebookInfoProperty( "ShareImage" ) : shareImage);
+		wwwForm.AddField("picture", shareImage == null ? (string)Common.appConfig.getFacebookInfoProperty( "ShareImage" ) : shareImage);
 		wwwForm.AddField("description", postText);
 		wwwForm.AddField("name", "Scratch Bling Pro for mobile");
 		wwwForm.AddField("caption", _caption == null ? "www.gamestudio.example" : _caption );
@@ -175,8 +175,8 @@ public static class FBook
 	private static void AppInvite()
 	{
 		FB.Mobile.AppInvite(
-			new Uri(Common.appConfig.getFacebookInfoProperty( "AppLink" )),
-			new Uri(Common.appConfig.getFacebookInfoProperty( "InviteImage" )),
+			new Uri((string)Common.appConfig.getFacebookInfoProperty( "AppLink" )),
+			new Uri((string)Common.appConfig.getFacebookInfoProperty( "InviteImage" )),
 			AppInviteCallback
         );
 	}

@@ -1,3 +1,4 @@
+using tiny;
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,0 +1,53 @@
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, Event) for OnGUI: keeps state, draws nothing.
+namespace UnityEngine
+{
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum EventType { MouseDown = 0, MouseUp = 1, MouseDrag = 3, Repaint = 7 }
+
+	// GUI coordinates: origin at the top left of the screen, y down.
+	// Event.current is the event the host set (until set back to null); else one made from Input this frame:
+	// MouseDown / MouseUp / MouseDrag for mouse button 0 at Input.mousePosition turned to GUI coordinates, otherwise Repaint.
+	public class Event
+	{
+		public EventType type = EventType.Repaint;
+		public Vector2 mousePosition;
+		static Event set;
+		public static Event current
+		{
+			get
+			{
+				if (set != null) return set;
+				Vector3 m = Input.mousePosition;
+				EventType t = Input.GetMouseButtonDown(0) ? EventType.MouseDown : Input.GetMouseButtonUp(0) ? EventType.MouseUp
+					: Input.GetMouseButton(0) ? EventType.MouseDrag : EventType.Repaint;
+				return new Event { type = t, mousePosition = new Vector2(m.x, Screen.height - m.y) };
+			}
+			set { set = value; }
+		}
+	}
+
+	public class GUIStyleState
+	{
+		public Color textColor = Color.black;
+	}
+
+	public class GUIStyle
+	{
+		public int fontSize;
+		public TextAnchor alignment;
+		public GUIStyleState normal = new GUIStyleState();
+	}
+
+	public static class GUI
+	{
+		public static Color color = Color.white;
+		public static void DrawTexture(Rect position, Texture image) { }
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
+	}
+
+	public static class GUILayout
+	{
+		public static void Space(float pixels) { }
+	}
+}
