@@ -37,6 +37,11 @@ public static class Harness
 		Clear(typeof(TextInputHandler), "admin");
 		Clear(typeof(Community), "queue");
 		Clear(typeof(DisplayMessage), "queue");
+		foreach (string f in new[] { "initialisedAndLoaded", "loadedDelegate", "purchaseDelegate", "_productIDs", "consumables" })
+			Clear(typeof(Shop), f);
+		UnityEngine.Purchasing.StandInStore.SetProducts();
+		UnityEngine.Purchasing.StandInStore.SetPurchaseOutcome(false);
+		Facebook.Unity.FB.StandInAppLink = string.Empty;
 		UnityEngine.Random.InitState(seed);
 		log = new StringWriter();
 		Console.SetOut(log);
