@@ -126,11 +126,12 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(CultureInfo.InvariantCulture)); }
 	}
 
-	// Fetches on a worker thread; a coroutine that yields it waits until isDone.
-	public class WWW : CustomYieldInstruction, IDisposable
+	// Fetches for real, on this machine only: http(s) requests go to WWW.server (the environment variable
+	// WWW_SERVER, else http://127.0.0.1:8000) with their path and query kept; file URLs are read as they are.
+	public class WWW : CustomYieldInstruction
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
-		readonly CancellationTokenSource cancel = new CancellationTokenSource();
+		public static string server = Environment.GetEnvironmentVariable("WWW_SERVER") ?? "http://127.0.0.1:8000";
 		volatile bool done;
 		byte[] data = new byte[0];
 		public string url { get; private set; }
@@ -140,38 +141,27 @@ namespace UnityEngine
 		public string text => Encoding.UTF8.GetString(bytes);
 		public override bool keepWaiting => !done;
 
-		public WWW(string url) : this(url, null) { }
-		public WWW(string url, WWWForm form)
+		public WWW(string url)
 		{
 			this.url = url;
-			byte[] post = form?.data;
 			Task.Run(async () =>
 			{
 				try
 				{
 					var uri = new Uri(url);
-					if (uri.IsFile) data = await File.ReadAllBytesAsync(uri.LocalPath, cancel.Token);
+					if (uri.IsFile) data = await File.ReadAllBytesAsync(uri.LocalPath);
 					else if (uri.Scheme == "http" || uri.Scheme == "https")
-					{
-						var req = new HttpRequestMessage(post == null ? HttpMethod.Get : HttpMethod.Post, uri);
-						if (post != null)
+						using (var res = await client.GetAsync(new Uri(new Uri(server), uri.PathAndQuery)))
 						{
-							req.Content = new ByteArrayContent(post);
-							req.Content.Headers.TryAddWithoutValidation("Content-Type", form.headers["Content-Type"]);
-						}
-						using (var res = await client.SendAsync(req, cancel.Token))
-						{
-							data = await res.Content.ReadAsByteArrayAsync(cancel.Token);
+							data = await res.Content.ReadAsByteArrayAsync();
 							if (!res.IsSuccessStatusCode) error = (int)res.StatusCode + " " + res.ReasonPhrase;
 						}
-					}
 					else error = "Unsupported URL";
 				}
 				catch (Exception e) { error = e.Message; }
 				done = true;
 			});
 		}
-		public void Dispose() { cancel.Cancel(); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
