@@ -132,7 +132,7 @@ public class ScreenMembership : MonoBehaviour {
 
 		// Sets the collect clock 10 seconds past the point a full collect interval has passed, so
 		// free coins become collectable at once.
-		Common.userData.clock = 10 + Utils.TimeUTC - Common.appConfig.collect_time;
+		Common.userData.clock = -10 + Utils.TimeUTC - Common.appConfig.collect_time;
 		Common.userData.account += membershipData.price;
 		Common.userData.saveBuyItem(id);
 		Common.userData.purchases++;

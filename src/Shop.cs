@@ -259,7 +259,7 @@ public static class Shop
 		if( HasProduct(buyID) )
 		{
             purchaseDelegate -= callback;
-            purchaseDelegate += callback;
+            purchaseDelegate = callback;
 			storeListener.storeController.InitiatePurchase( storeID );
 			return;
 		}

@@ -414,8 +414,8 @@ public class UserData : DataObject {
                     return true;
                 } else if (0 < amount && 100 > amount) {
                     // Sets experience to the start of the chosen level; for example, code value 5
-                    // gives levelFactorial(4).
-                    experience = Common.appConfig.levelFactorial((int)amount - 1);
+                    // gives levelFactorial(6).
+                    experience = Common.appConfig.levelFactorial((int)amount + 1);
                     output = "level " + amount + " selected.";
                     return true;
                 } else if (110 == amount) {
@@ -556,7 +556,7 @@ public class UserData : DataObject {
         if (3 <= streak) {
             // Doubles from 100 at a streak of 3; for example, streak 5 gives 400, capped at 25000
             // from streak 11 on.
-            int award = (1 << (streak - 3)) * 100;
+            int award = (1 << Mathf.Min(streak - 3, 8)) * 100;
             award = Mathf.Clamp(award, 100, 25000);
             // Uses systemMessage so the bonus pop-up is shown at once, ahead of the queue.
             Common.appData.systemMessage = new Dictionary<string, object>{

@@ -13,10 +13,14 @@ public static class Harness
 {
 	public static StringWriter log = new StringWriter();
 
-	static void Clear(Type type, string field)
+	// A collection is emptied, anything else set to its default, or to value where one is given.
+	static void Clear(Type type, string field, params object[] value)
 	{
 		FieldInfo f = type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
 		object v = f.GetValue(null);
+		if (value.Length > 0)
+			f.SetValue(null, value[0]);
+		else
 		if (v is IEnumerable && !(v is string) && v.GetType().GetMethod("Clear") != null)
 			v.GetType().GetMethod("Clear").Invoke(v, null);
 		else
@@ -33,12 +37,14 @@ public static class Harness
 		Application.version = version;
 		foreach (string f in new[] { "_appConfig", "_appData", "_userData", "_userSettings" })
 			Clear(typeof(Common), f);
-		Clear(typeof(CardFactory), "_cards");
+		Clear(typeof(CardFactory), "_cards", new object[] { null });
 		Clear(typeof(TextInputHandler), "admin");
 		Clear(typeof(Community), "queue");
 		Clear(typeof(DisplayMessage), "queue");
-		foreach (string f in new[] { "initialisedAndLoaded", "loadedDelegate", "purchaseDelegate", "_productIDs", "consumables" })
+		foreach (string f in new[] { "initialisedAndLoaded", "loadedDelegate", "purchaseDelegate", "consumables" })
 			Clear(typeof(Shop), f);
+		Clear(typeof(Shop), "_productIDs", new object[] { null });
+		Clear(typeof(Shop), "storeListener", Activator.CreateInstance(typeof(Shop).GetNestedType("StoreListener", BindingFlags.NonPublic)));
 		UnityEngine.Purchasing.StandInStore.SetProducts();
 		UnityEngine.Purchasing.StandInStore.SetPurchaseOutcome(false);
 		Facebook.Unity.FB.StandInAppLink = string.Empty;

@@ -27,7 +27,7 @@ namespace Facebook.Unity
 
 	class Result : ILoginResult, IGraphResult, IAppInviteResult, IPayResult, IAppLinkResult
 	{
-		public string Error { get; set; }
+		public string Error { get; }
 		public bool Cancelled { get; set; }
 		public string RawResult { get; set; }
 		public string TargetUrl { get; set; }

@@ -15,7 +15,7 @@ namespace UnityEngine.Purchasing
 	public enum ProductType { Consumable, NonConsumable }
 	public enum PurchaseProcessingResult { Complete }
 	public enum InitializationFailureReason { NoProductsAvailable }
-	public enum PurchaseFailureReason { ProductUnavailable, UserCancelled, PaymentDeclined }
+	public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
 
 	public interface IExtensionProvider {}
 

@@ -49,7 +49,7 @@ namespace UnityEngine.EventSystems
 	public interface ISelectHandler { void OnSelect(BaseEventData eventData); }
 	public interface IDeselectHandler { void OnDeselect(BaseEventData eventData); }
 
-	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+	public enum EventTriggerType { PointerDown, PointerUp, PointerClick, Drag, Select, Deselect, BeginDrag, EndDrag }
 
 	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, ISelectHandler, IDeselectHandler
 	{
@@ -84,7 +84,7 @@ namespace UnityEngine.EventSystems
 		static List<EventSystem> s_Systems = new List<EventSystem>();
 		public static EventSystem current { get { s_Systems.RemoveAll(s => s == null); return s_Systems.Count > 0 ? s_Systems[0] : null; } }
 
-		public int pixelDragThreshold { get; set; } = 10;
+		const int pixelDragThreshold = 10;
 		GameObject m_Selected;
 		PointerEventData m_Pointer;
 		public GameObject currentSelectedGameObject { get { return m_Selected; } }

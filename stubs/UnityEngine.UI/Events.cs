@@ -6,17 +6,12 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 
-	public abstract class UnityEventBase
-	{
-		public abstract void RemoveAllListeners();
-	}
+	public abstract class UnityEventBase { }
 
 	public class UnityEvent : UnityEventBase
 	{
 		List<UnityAction> m_Calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
-		public override void RemoveAllListeners() { m_Calls.Clear(); }
 		public void Invoke() { foreach (UnityAction call in m_Calls.ToArray()) call(); }
 	}
 
@@ -24,8 +19,6 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-		public override void RemoveAllListeners() { m_Calls.Clear(); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in m_Calls.ToArray()) call(arg0); }
 	}
 }

@@ -6,19 +6,18 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay, WorldSpace }
 
 	[RequireComponent(typeof(RectTransform))]
 	public class Canvas : Behaviour
 	{
-		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
+		public RenderMode renderMode { set { } }
+		public Camera worldCamera { set { } }
 	}
 
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha { get; set; } = 1f;
-		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
 	}
 }
@@ -42,8 +41,7 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public abstract class Graphic : UIBehaviour
 	{
-		Color m_Color = Color.white;
-		public virtual Color color { get { return m_Color; } set { m_Color = value; SetVerticesDirty(); } }
+		public virtual Color color { set { SetVerticesDirty(); } }
 		public virtual bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
@@ -66,32 +64,30 @@ namespace UnityEngine.UI
 	{
 		string m_Text = "";
 		public virtual string text { get { return m_Text; } set { if (m_Text != (value ?? "")) { m_Text = value ?? ""; SetVerticesDirty(); } } }
-		public int fontSize { get; set; } = 14;
-		public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
+		public int fontSize { get; } = 14;
+		public TextAnchor alignment { get; } = TextAnchor.UpperLeft;
 	}
 
 	public class Image : Graphic
 	{
 		Sprite m_Sprite;
-		float m_FillAmount = 1f;
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; SetAllDirty(); } }
-		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
+		public float fillAmount { set { SetVerticesDirty(); } }
 	}
 
 	public class RawImage : Graphic
 	{
 		Texture m_Texture;
-		Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 		public Texture texture { get { return m_Texture; } set { m_Texture = value; SetAllDirty(); } }
-		public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; SetVerticesDirty(); } }
+		public Rect uvRect { set { SetVerticesDirty(); } }
 	}
 
 	public struct ColorBlock
 	{
-		public Color normalColor, highlightedColor, pressedColor, disabledColor;
+		public Color disabledColor;
 		public static ColorBlock defaultColorBlock
 		{
-			get { return new ColorBlock { normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f), disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) }; }
+			get { return new ColorBlock { disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) }; }
 		}
 	}
 
@@ -100,19 +96,7 @@ namespace UnityEngine.UI
 		public bool interactable { get; set; } = true;
 		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
 
-		// interactable, and no enabled CanvasGroup on it or above it says otherwise
-		public virtual bool IsInteractable()
-		{
-			if (!interactable)
-				return false;
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				CanvasGroup g = t.GetComponent<CanvasGroup>();
-				if (g != null && g.enabled && !g.interactable)
-					return false;
-			}
-			return true;
-		}
+		public virtual bool IsInteractable() { return interactable; }
 
 		public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
 		public virtual void OnPointerDown(PointerEventData eventData) { if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject, eventData); }
@@ -156,7 +140,6 @@ namespace UnityEngine.UI
 		// The group holds its toggles whether or not they are active, so at most one of them is on.
 		public ToggleGroup group
 		{
-			get { return m_Group; }
 			set
 			{
 				if (m_Group != null)
@@ -170,10 +153,10 @@ namespace UnityEngine.UI
 			}
 		}
 
-		// A click flips the toggle, except the one that is on in a group that may not be left all off.
+		// A click flips the toggle, except the one that is on in a group (a group may not be left all off).
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (!IsActive() || !IsInteractable() || (m_IsOn && m_Group != null && !m_Group.allowSwitchOff))
+			if (!IsActive() || !IsInteractable() || (m_IsOn && m_Group != null))
 				return;
 			isOn = !isOn;
 		}
@@ -182,7 +165,6 @@ namespace UnityEngine.UI
 	public class ToggleGroup : UIBehaviour
 	{
 		internal List<Toggle> m_Toggles = new List<Toggle>();
-		public bool allowSwitchOff { get; set; }
 		internal void NotifyToggleOn(Toggle toggle)
 		{
 			foreach (Toggle t in m_Toggles.ToArray())
@@ -203,11 +185,9 @@ namespace UnityEngine.UI
 
 		string m_Text = "";
 		bool m_Focused;
-		public bool isFocused { get { return m_Focused; } }
 
 		public string text
 		{
-			get { return m_Text; }
 			set
 			{
 				value = value ?? "";
@@ -249,7 +229,6 @@ namespace UnityEngine.UI
 	{
 		public RectTransform content { get; set; }
 		public RectTransform viewport { get; set; }
-		public bool horizontal { get; set; } = true;
 		public bool vertical { get; set; } = true;
 		public Vector2 velocity { get; set; }
 		Vector2 m_PointerStart;
@@ -291,9 +270,9 @@ namespace UnityEngine.UI
 		{
 			Vector2 d = eventData.position - m_PointerStart;
 			Vector3 old = content.position;
-			content.position = m_ContentStart + new Vector3(horizontal ? d.x : 0f, vertical ? d.y : 0f, 0f);
+			content.position = m_ContentStart + new Vector3(d.x, vertical ? d.y : 0f, 0f);
 			for (int axis = 0; axis < 2; axis++)
-				if (axis == 0 ? horizontal : vertical)
+				if (axis == 0 || vertical)
 					SetNormalized(axis, Mathf.Clamp01(GetNormalized(axis)));
 			velocity = (Vector2)(content.position - old) / Time.unscaledDeltaTime;
 		}
@@ -304,15 +283,15 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class AspectRatioFitter : UIBehaviour
 	{
-		public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
+		public enum AspectMode { None, HeightControlsWidth }
 		AspectMode m_AspectMode;
 		float m_AspectRatio = 1f;
-		public AspectMode aspectMode { get { return m_AspectMode; } set { m_AspectMode = value; Apply(); } }
+		public AspectMode aspectMode { set { m_AspectMode = value; Apply(); } }
 		public float aspectRatio { get { return m_AspectRatio; } set { m_AspectRatio = value; Apply(); } }
 
 		protected override void OnEnable() { Apply(); }
 
-		// Only the two "controls" modes resize; the parent-fitting modes need a layout engine.
+		// Only HeightControlsWidth resizes.
 		void Apply()
 		{
 			var rt = transform as RectTransform;
@@ -321,8 +300,6 @@ namespace UnityEngine.UI
 			Rect r = rt.rect;
 			if (m_AspectMode == AspectMode.HeightControlsWidth)
 				rt.sizeDelta += new Vector2(r.height * m_AspectRatio - r.width, 0f);
-			else if (m_AspectMode == AspectMode.WidthControlsHeight)
-				rt.sizeDelta += new Vector2(0f, r.width / m_AspectRatio - r.height);
 		}
 	}
 }

@@ -7,12 +7,11 @@ using System.IO;
 using System.Net.Http;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application
 	{
@@ -20,7 +19,7 @@ namespace UnityEngine
 		public static string version = "1.0";
 		public static string productName = Assembly.GetEntryAssembly()?.GetName().Name ?? "Game";
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static int targetFrameRate = -1;
+		public static int targetFrameRate;
 		static string dataPath;
 		// Defaults to a folder under the user's data folder (~/.local/share/<productName>); created on first use.
 		public static string persistentDataPath
@@ -91,15 +90,10 @@ namespace UnityEngine
 		static T Get<T>(string key, T def) => Prefs.TryGetValue(key, out object v) && v is T t ? t : def;
 		static void Set(string key, object value) { Prefs[key] = value; Save(); }
 
-		public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-		public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
 		public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static bool HasKey(string key) => Prefs.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
 		public static void Save()
 		{
 			var b = new StringBuilder();
@@ -115,15 +109,7 @@ namespace UnityEngine
 
 	public class WWWForm
 	{
-		readonly StringBuilder body = new StringBuilder();
-		public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
-		public byte[] data => Encoding.UTF8.GetBytes(body.ToString());
-		public void AddField(string fieldName, string value)
-		{
-			if (body.Length > 0) body.Append('&');
-			body.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
-		}
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(CultureInfo.InvariantCulture)); }
+		public void AddField(string fieldName, string value) { }
 	}
 
 	// Fetches for real, on this machine only: http(s) requests go to WWW.server (the environment variable
@@ -134,16 +120,13 @@ namespace UnityEngine
 		public static string server = Environment.GetEnvironmentVariable("WWW_SERVER") ?? "http://127.0.0.1:8000";
 		volatile bool done;
 		byte[] data = new byte[0];
-		public string url { get; private set; }
 		public string error { get; private set; }
-		public bool isDone => done;
 		public byte[] bytes => done ? data : new byte[0];
 		public string text => Encoding.UTF8.GetString(bytes);
 		public override bool keepWaiting => !done;
 
 		public WWW(string url)
 		{
-			this.url = url;
 			Task.Run(async () =>
 			{
 				try
@@ -170,7 +153,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public class AddComponentMenu : Attribute
 	{
-		public AddComponentMenu(string menuName) { }
 		public AddComponentMenu(string menuName, int order) { }
 	}
 }

@@ -7,11 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone => true;
-		public float progress => 1f;
-	}
+	public class AsyncOperation : YieldInstruction { }
 
 	public static class Resources
 	{

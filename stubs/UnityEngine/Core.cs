@@ -8,8 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-	public enum Space { World, Self }
+	public enum HideFlags { HideAndDontSave = 61 }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
@@ -32,7 +31,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override bool Equals(object o) { return o is Object other ? this == other : o == null && destroyed; }
 		public override int GetHashCode() { return GetInstanceID(); }
-		public override string ToString() { return name; }
 
 		public static void Destroy(Object obj, float t = 0f) { if (obj) Player.pendingDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
 		public static void DestroyImmediate(Object obj) { if (obj) obj.DestroyNow(); }
@@ -40,8 +38,6 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
-		public static Object Instantiate(Object original) { return Clone(original, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent); }
 
 		static Object Clone(Object original, Transform parent)
 		{
@@ -111,11 +107,7 @@ namespace UnityEngine
 		internal List<Component> components = new List<Component>();
 		internal bool active = true;
 		public Transform transform { get; internal set; }
-		public string tag { get; set; } = "Untagged";
-		public int layer { get; set; }
-		public GameObject gameObject { get { return this; } }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -221,19 +213,9 @@ namespace UnityEngine
 		public GameObject gameObject { get { return owner; } internal set { owner = value; } }
 		public Transform transform { get { return owner.transform; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parentTransform)
-				if (t.gameObject.GetComponent<T>() is T found && found != null)
-					return found;
-			return default(T);
-		}
 		internal virtual void ResetState() { }
 		internal override void DestroyNow()
 		{
@@ -393,7 +375,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add(new KeyValuePair<string, float[]>(methodName, new[] { Time.time + time, repeatRate })); }
 		public void CancelInvoke() { invokes.Clear(); }
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
-		public bool IsInvoking(string methodName) { return invokes.Any(i => i.Key == methodName); }
 
 		internal void RunInvokes()
 		{
@@ -416,10 +397,8 @@ namespace UnityEngine
 		internal List<Transform> children = new List<Transform>();
 		public Vector3 localPosition { get; set; }
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
-		public Vector3 localScale { get; set; } = new Vector3(1f, 1f, 1f);
 
-		public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
-		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
+		public Transform parent { get { return parentTransform; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
@@ -429,15 +408,10 @@ namespace UnityEngine
 			get { return parentTransform == null ? localPosition : parentTransform.position + localPosition; }
 			set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
 		}
-		public Quaternion rotation
-		{
-			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
-			set { localRotation = value; }
-		}
+		public Quaternion rotation { set { localRotation = value; } }
 
 		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
 		public void Translate(float x, float y, float z) { localPosition += new Vector3(x, y, z); }
-		public void Translate(Vector3 v) { localPosition += v; }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -453,9 +427,7 @@ namespace UnityEngine
 			if (!gameObject.destroyed)
 				GameObject.Refresh(gameObject);
 		}
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTransform) if (t == p) return true; return false; }
 
-		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 		public void SetSiblingIndex(int index)
 		{
 			if (parentTransform == null)
@@ -464,8 +436,6 @@ namespace UnityEngine
 			list.Remove(this);
 			list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
 		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public Transform Find(string path)
 		{
@@ -483,7 +453,7 @@ namespace UnityEngine
 		public Vector2 sizeDelta { get; set; }
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+		public Vector2 pivot { get; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 
 		// Size follows the anchors: the anchored share of the parent's size plus sizeDelta.
@@ -547,11 +517,10 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float time, deltaTime = 1f / 60f, unscaledTime, unscaledDeltaTime = 1f / 60f, fixedTime, fixedDeltaTime = 1f / 60f, realtimeSinceStartup, timeScale = 1f;
-		public static int frameCount;
+		public static float time, deltaTime = 1f / 60f, unscaledTime, unscaledDeltaTime = 1f / 60f, fixedTime, realtimeSinceStartup, timeScale = 1f;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 	public struct Touch
 	{
 		public int fingerId;
@@ -574,8 +543,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && held && !wasHeld; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !held && wasHeld; }
 		public static float GetAxis(string axis) { return axis == "Mouse X" ? (mouse.x - lastMouse.x) * 0.1f : axis == "Mouse Y" ? (mouse.y - lastMouse.y) * 0.1f : 0f; }
-		public static bool GetKey(string key) { return keys.Contains(key); }
-		public static bool GetKeyDown(string key) { return keys.Contains(key) && !lastKeys.Contains(key); }
 		public static bool GetKeyUp(string key) { return !keys.Contains(key) && lastKeys.Contains(key); }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static int touchCount { get { return 0; } }
@@ -644,7 +611,6 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
-			Time.frameCount++;
 			Time.time += step;
 			Time.unscaledTime += step;
 			Time.fixedTime += step;

@@ -28,7 +28,7 @@ namespace UnityEngine
 
 	public class GUIStyleState
 	{
-		public Color textColor = Color.black;
+		public Color textColor;
 	}
 
 	public class GUIStyle
@@ -42,7 +42,6 @@ namespace UnityEngine
 	{
 		public static Color color = Color.white;
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 	}
 
