@@ -63,7 +63,7 @@ public class ServicesTests
 		Assert.Equal(2, Common.userData.membershipLevel);
 		Assert.Equal(new[] { 1, 2, 3, 4 }, Common.userData.unlockedCards);
 		Assert.True(Badge);
-		Assert.InRange(Common.userData.remain, 0, 10);
+		Assert.Equal(0, Common.userData.remain);
 	}
 
 	[Fact]
