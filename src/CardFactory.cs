@@ -1,4 +1,5 @@
 using UnityEngine;
+using ExtensionMethods;
 using System.Collections.Generic;
 
 public class Card
@@ -89,10 +90,7 @@ public static class CardFactory
 	public static RenderTexture RenderCovered(int i, Rect r)
 	{
 		RenderTexture rt = new RenderTexture(Mathf.Max(1, (int)r.width), Mathf.Max(1, (int)r.height), 0);
-		RenderTexture previous = RenderTexture.active;
-		RenderTexture.active = rt;
-		GL.Clear(true, true, new Color(0.75f, 0.75f, 0.75f, 1f));
-		RenderTexture.active = previous;
+		rt.Clear(new Color(0.75f, 0.75f, 0.75f, 1f));
 		return rt;
 	}
 
