@@ -9,7 +9,7 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		Facebook.Unity.FB.StandInAppLink = args.Length > 0 ? args[0] : string.Empty;
-		Application.productName = "Scratch Bling Pro";
+		Application.productName = "ScratchCards";
 		Application.version = "1.0";
 		Scene.Build();
 		Runner.Frames(1);

@@ -3,16 +3,14 @@ using Xunit;
 
 public class CodesTests
 {
-	const string App = "Scratch Bling Pro";
-
 	static string Say(string text)
 	{
 		return Regex.Match(Harness.Run("type " + text, "enter", "show"), "EditBox/Placeholder: (.*)").Groups[1].Value.TrimEnd();
 	}
 
-	static string TimeCode(uint value, string key = App)
+	static string TimeCode(uint value, string key = null)
 	{
-		return LegacyCodeSystem.makeTimeCode(value, 48, MHHash.FNV32(key));
+		return LegacyCodeSystem.makeTimeCode(value, 48, MHHash.FNV32(key ?? Common.appName));
 	}
 
 	[Fact]
@@ -22,12 +20,12 @@ public class CodesTests
 		Harness.Run("tap ScreenInterface/ButtonOptions");
 		string help = Say("help code").Substring("Your code: ".Length);
 		Harness.Run("sleep 1");
-		string code = LegacyCodeSystem.makeHelpCode(1000, help, MHHash.FNV32(App));
+		string code = LegacyCodeSystem.makeHelpCode(1000, help, MHHash.FNV32(Common.appName));
 		Assert.Equal("$1,000 added successfully.", Say(code));
 		Assert.Equal(3000, Common.userData.money);
 		Assert.Equal("already redeemed", Say(code));
-		Assert.Equal("invalid or expired code", Say(LegacyCodeSystem.makeHelpCode(2000, help, MHHash.FNV32(App))));
-		Assert.Equal("gold membership set.", Say(TimeCode(113, "Scratch Bling")));
+		Assert.Equal("invalid or expired code", Say(LegacyCodeSystem.makeHelpCode(2000, help, MHHash.FNV32(Common.appName))));
+		Assert.Equal("gold membership set.", Say(TimeCode(113)));
 		Assert.Equal(3, Common.userData.membershipLevel);
 		Assert.Equal(10, Common.userData.collectMultiple);
 		Assert.Contains("Membership Announcement", Harness.Run("show"));
@@ -44,15 +42,15 @@ public class CodesTests
 		Harness.Play();
 		UserData u = Common.userData;
 		string output;
-		Assert.True(u.redeemCode(TimeCode(5), out output, App));
+		Assert.True(u.redeemCode(TimeCode(5), out output, Common.appName));
 		Assert.Equal("level 5 selected.", output);
 		Assert.Equal(5, u.unlockedLevel);
-		Assert.True(u.redeemCode(TimeCode(105), out output, App));
+		Assert.True(u.redeemCode(TimeCode(105), out output, Common.appName));
 		Assert.Equal("reserved code! 105", output);
 		uint hour = (uint)Utils.TimeUTC / 3600;
-		Assert.False(u.redeemCode(LegacyCodeSystem.makeTimeCodeUTC(hour - 49, 1000, 48, MHHash.FNV32(App)), out output, App));
+		Assert.False(u.redeemCode(LegacyCodeSystem.makeTimeCodeUTC(hour - 49, 1000, 48, MHHash.FNV32(Common.appName)), out output, Common.appName));
 		Assert.Equal("invalid or expired code", output);
-		Assert.False(u.redeemCode("abc", out output, App));
+		Assert.False(u.redeemCode("abc", out output, Common.appName));
 		Assert.Equal("not a code", output);
 		Assert.Equal(2, u.redeemedCount);
 	}
@@ -67,7 +65,7 @@ public class CodesTests
 		Assert.Equal(0, u.redeemApplink(code));
 		Assert.Equal(0, u.redeemApplink(TimeCode(150)));
 		Assert.Equal(0, u.redeemApplink(u.generateCoinGiftCode(300)));
-		Assert.Equal(-1, u.redeemApplink(TimeCode(700, "Scratch Bling")));
+		Assert.Equal(-1, u.redeemApplink(TimeCode(700, "another game")));
 		Assert.Equal(-1, u.redeemApplink(null));
 		Assert.Equal(2, u.redeemedCount);
 		Assert.Equal(2000, u.money);

@@ -39,7 +39,7 @@ public class CommandsTests
 		Assert.Equal(1, Common.appData.externalDataPollRate);
 		Assert.Equal("opening Nova Foundry...", Say("massive hadron"));
 		string log = Harness.log.ToString();
-		Assert.Contains("OpenURL: mailto:support@examplegames.example?subject=Scratch%20Bling%20Pro%201.0%20player%20details", log);
+		Assert.Contains("OpenURL: mailto:support@examplegames.example?subject=" + System.Uri.EscapeDataString(Common.appName + " 1.0 player details"), log);
 		Assert.Contains("FB.API POST me/feed", log);
 		Assert.Contains("OpenURL: http://www.novafoundry.example", log);
 		Assert.Equal("not a code", Say("coins"));

@@ -33,7 +33,7 @@ public static class Harness
 		Stop();
 		folder = folder ?? Path.Combine(Path.GetTempPath(), "scratch-tests", Guid.NewGuid().ToString("N"));
 		Application.persistentDataPath = folder;
-		Application.productName = "Scratch Bling Pro";
+		Application.productName = "ScratchCards";
 		Application.version = version;
 		foreach (string f in new[] { "_appConfig", "_appData", "_userData", "_userSettings" })
 			Clear(typeof(Common), f);

@@ -99,8 +99,8 @@ public class ServicesTests
 		FBook.Invite(ok => invited = ok);
 		Assert.True(invited);
 		Assert.Contains("FB.Mobile.AppInvite https://fb.me/1893190220949965", Harness.log.ToString());
-		Share.ShareText("Play with me", null, "https://fb.me/1893190220949965", "Scratch Bling Pro");
-		Assert.Contains("NativeShare subject=[Scratch Bling Pro] body=[Play with me] file=[] url=[https://fb.me/1893190220949965]", Harness.log.ToString());
+		Share.ShareText("Play with me", null, "https://fb.me/1893190220949965", Common.appName);
+		Assert.Contains("NativeShare subject=[" + Common.appName + "] body=[Play with me] file=[] url=[https://fb.me/1893190220949965]", Harness.log.ToString());
 	}
 
 	[Fact]
