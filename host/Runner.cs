@@ -97,6 +97,8 @@ public static class Runner
 
 	static void Show(TextWriter output)
 	{
+		foreach (var label in GUI.labels)
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "[GUI label at {0} {1}] {2}", label.Key.x, label.Key.y, label.Value));
 		foreach (Transform screen in MainCanvas.instance.transform)
 		{
 			if (!screen.gameObject.activeSelf || !screen.name.StartsWith("Screen"))

@@ -35,13 +35,12 @@ public class Profiler : MonoBehaviour
         // Dividing by timeScale restores real time when the game is slowed, so fps follows
         // rendering rather than game speed.
         dt += Time.deltaTime / Time.timeScale;
-        // Refreshes about five times a second. Subtracting the period keeps the leftover time, so
-        // dt 0.23 leaves 0.03.
+        // Refreshes about five times a second, each reading over the frames since the last one.
         if (dt > 1.0f / updateRate)
         {
             fps = frameCount / dt;
             frameCount = 0;
-            dt -= 1.0f / updateRate;
+            dt = 0;
         }
     }
 

@@ -29,15 +29,13 @@ public class ComponentsTests
 		Harness.Play();
 		string[] tap = { "down 1000 40", "up 1000 40" };
 		Harness.Run(tap);
-		Assert.Null(GameObject.Find("Profiler"));
+		Assert.DoesNotContain("FPS", Harness.Run("wait 1", "show"));
 		Harness.Run("tap ScreenInterface/ButtonOptions", "type brinelor admin", "enter", "type profiler", "enter");
 		Assert.Contains("Placeholder: profiler enabled", Harness.Run("show"));
 		Harness.Run(tap);
-		Harness.Run("wait 1");
-		GameObject counter = GameObject.Find("Profiler");
-		Assert.InRange((float)typeof(Profiler).GetField("fps", Hidden).GetValue(counter.GetComponent<Profiler>()), 50f, 61f);
+		Assert.Contains("] FPS: 60\n", Harness.Run("wait 1", "show"));
 		Harness.Run(tap);
-		Assert.Null(GameObject.Find("Profiler"));
+		Assert.DoesNotContain("FPS", Harness.Run("show"));
 		Harness.Run("type profiler", "enter");
 		Assert.False(DEBUG.PROFILER);
 	}

@@ -630,6 +630,7 @@ namespace UnityEngine
 					b.RunCoroutines();
 			foreach (MonoBehaviour b in Behaviours(false))
 				b.RunInvokes();
+			GUI.labels.Clear();
 			foreach (MonoBehaviour b in active)
 				if (b.onEnabled)
 					Send(b, "OnGUI");

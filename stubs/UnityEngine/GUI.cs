@@ -1,4 +1,7 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, Event) for OnGUI: keeps state, draws nothing.
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, Event) for OnGUI: keeps state, draws nothing;
+// GUI.labels keeps the labels of the last frame's OnGUI calls (the host's show prints them).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -41,8 +44,9 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static Color color = Color.white;
+		public static readonly List<KeyValuePair<Rect, string>> labels = new List<KeyValuePair<Rect, string>>();
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(new KeyValuePair<Rect, string>(position, text)); }
 	}
 
 	public static class GUILayout
