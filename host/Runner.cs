@@ -10,7 +10,7 @@ public static class Runner
 {
 	static Vector3 pointer;
 
-	public const string Help = "tap PATH | down X Y | move X Y | up X Y | type TEXT | enter | focus | wait SECONDS | sleep SECONDS | show | quit";
+	public const string Help = "tap PATH | down X Y | move X Y | up X Y | type TEXT | press LABEL | enter | focus | wait SECONDS | sleep SECONDS | show | quit";
 
 	public static void Frames(int count)
 	{
@@ -53,6 +53,15 @@ public static class Runner
 				break;
 			case "up":
 				Pointer(xy[0], xy.Length > 1 ? xy[1] : 0f, false);
+				break;
+			case "type" when MainCanvas.instance == null:
+				GUI.typed = arg;
+				Player.Frame();
+				break;
+			case "press":
+				GUI.pressed = arg;
+				Player.Frame();
+				GUI.pressed = null;
 				break;
 			case "type":
 				InputField field = MainCanvas.instance.GetComponentInChildren<InputField>();
@@ -99,6 +108,8 @@ public static class Runner
 	{
 		foreach (var label in GUI.labels)
 			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "[GUI label at {0} {1}] {2}", label.Key.x, label.Key.y, label.Value));
+		if (MainCanvas.instance == null)
+			return;
 		foreach (Transform screen in MainCanvas.instance.transform)
 		{
 			if (!screen.gameObject.activeSelf || !screen.name.StartsWith("Screen"))

@@ -59,7 +59,7 @@ public static class Harness
 
 	public static void Stop()
 	{
-		foreach (string root in new[] { "Main", "MainCanvas" })
+		foreach (string root in new[] { "Main", "MainCanvas", "Menu" })
 		{
 			GameObject go = GameObject.Find(root);
 			if (go != null)

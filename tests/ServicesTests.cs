@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Reflection;
+using System.IO;
 using System.Text.RegularExpressions;
 using Facebook.Unity;
 using UnityEngine;
@@ -144,13 +144,11 @@ public class ServicesTests
 	[Fact]
 	public void PayExampleSendsItsProductAndHandlesTheCancel()
 	{
-		Harness.Play();
-		Type pay = typeof(Main).Assembly.GetType("Facebook.Unity.Example.Pay");
-		var go = new GameObject("Pay");
-		Component menu = go.AddComponent(pay);
-		pay.GetField("payProduct", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(menu, "https://example.com/coins.html");
-		pay.GetMethod("CallFBPay", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, null);
-		UnityEngine.Object.DestroyImmediate(go);
+		Harness.Start();
+		Harness.Stop();
+		Console.SetIn(new StringReader("type https://example.com/coins.html\npress Call Pay\nquit\n"));
+		Program.Main(new[] { "--menu", "Pay" });
+		Harness.Stop();
 		Assert.Contains("FB.Canvas.Pay https://example.com/coins.html (cancelled)", Harness.log.ToString());
 		Assert.Contains("Cancelled: {\"cancelled\":true}", Harness.log.ToString());
 		Assert.Empty(Player.exceptions);

@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity: FB, FB.Mobile, FB.Canvas, AccessToken, HttpMethod, the result
-// interfaces; Facebook.Unity.Example.MenuBase): no network. Init and login succeed with a stand-in token, FB.API logs the call
+// interfaces; Facebook.Unity.Example.MenuBase, run by the host's --menu): no network. Init and login succeed with a stand-in token, FB.API logs the call
 // and succeeds, app invites succeed, GetAppLink answers FB.StandInAppLink (set by the host from its command line), Canvas.Pay is cancelled.
 using System;
 using System.Collections.Generic;
@@ -95,13 +95,19 @@ namespace Facebook.Unity
 
 namespace Facebook.Unity.Example
 {
-	// No GUI is drawn, so no button is ever pressed and no text is ever typed.
+	// Draws nothing: the text field holds what the host typed (GUI.typed), and a button is pressed in the frame the
+	// host presses its label (GUI.pressed).
 	public abstract class MenuBase : MonoBehaviour
 	{
 		protected abstract void GetGui();
 		protected void OnGUI() { GetGui(); }
-		protected bool Button(string label) { return false; }
-		protected bool LabelAndTextField(string label, ref string text) { return false; }
+		protected bool Button(string label) { return GUI.pressed == label; }
+		protected bool LabelAndTextField(string label, ref string text)
+		{
+			bool changed = GUI.typed != null && GUI.typed != text;
+			if (changed) text = GUI.typed;
+			return changed;
+		}
 		protected void HandleResult(IResult result)
 		{
 			Debug.Log(result.Error != null ? "Error: " + result.Error : result.Cancelled ? "Cancelled: " + result.RawResult : "Success: " + result.RawResult);

@@ -197,6 +197,9 @@ namespace UnityEngine
 		{
 			if (destroyed)
 				return;
+			// As in Unity, the whole hierarchy is disabled before any of it is destroyed.
+			foreach (Behaviour b in GetComponentsInChildren<Behaviour>(true))
+				b.Sync(false);
 			foreach (Transform child in transform.children.ToArray())
 				child.gameObject.DestroyNow();
 			foreach (Component c in components.ToArray())

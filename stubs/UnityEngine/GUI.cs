@@ -1,5 +1,6 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, Event) for OnGUI: keeps state, draws nothing;
-// GUI.labels keeps the labels of the last frame's OnGUI calls (the host's show prints them).
+// GUI.labels keeps the labels of the last frame's OnGUI calls (the host's show prints them); GUI.typed and GUI.pressed
+// are the host's text field and button press for the Facebook example menus.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -44,6 +45,8 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static Color color = Color.white;
+		// Host-set: the text typed into the text field, the label of the button pressed this frame.
+		public static string typed, pressed;
 		public static readonly List<KeyValuePair<Rect, string>> labels = new List<KeyValuePair<Rect, string>>();
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(new KeyValuePair<Rect, string>(position, text)); }
