@@ -8,6 +8,9 @@ public class CardTests
 {
 	const string Item = "tap ScreenMain/ScrollRectCards/Viewport/Content/ItemCard";
 	static readonly string[] Hold = { "down 540 900", "wait 1.5", "up 540 900" };
+	// Back and forth across the card (108,259 to 972,1521), rows closer than the brush (134 pixels each side).
+	static readonly string[] Scratch = { "down 150 300", "move 930 300", "move 930 500", "move 150 500", "move 150 700", "move 930 700", "move 930 900",
+		"move 150 900", "move 150 1100", "move 930 1100", "move 930 1300", "move 150 1300", "move 150 1500", "move 930 1500", "up 930 1500" };
 	// GamePoker's hand order, best first (a 5-high straight below the others).
 	static readonly string[] Names = "STRAIGHT FLUSH,STRAIGHT FLUSH,FOUR OF A KIND,FULL HOUSE,FLUSH,STRAIGHT,STRAIGHT,THREE OF A KIND,TWO PAIR,PAIR,HIGH CARD".Split(',');
 
@@ -65,10 +68,11 @@ public class CardTests
 		Assert.Contains("PriceTab/TextPrice: $100", s);
 		Assert.Contains("  card: ", s);
 		string code = Find("ScreenCard/BarCode/TextNumber").GetComponent<Text>().text;
-		Run("down 540 900", "move 600 950", "move 700 1000", "up 700 1000");
+		// A short scratch over a corner pays and leaves the card covered.
+		Assert.DoesNotContain("[ScreenResultLose]", Run("down 150 1450", "move 200 1480", "up 200 1480", "wait 1", "show"));
 		Assert.Equal((1900, 100d, 1), (User.money, User.experience, User.playCount));
-		// A tap reveals it all: the lose screen, nothing paid twice.
-		Assert.Contains("[ScreenResultLose]", Run("down 540 900", "wait 0.2", "up 540 900", "wait 1", "show"));
+		// Scratching across the whole card reveals it: the lose screen, nothing paid twice.
+		Assert.Contains("[ScreenResultLose]", Run(Scratch.Concat(new[] { "wait 1", "show" }).ToArray()));
 		Assert.Equal(1900, User.money);
 		Assert.DoesNotContain("[ScreenResultLose]", Run("wait 2", "show"));
 		Assert.NotEqual(code, Find("ScreenCard/BarCode/TextNumber").GetComponent<Text>().text);

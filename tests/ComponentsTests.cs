@@ -1,3 +1,4 @@
+using ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -89,17 +90,27 @@ public class ComponentsTests
 		Harness.Run("up 540 960", "tap TouchZone");
 		Assert.Equal(2, clicks);
 
+		// A stroke of radius 5 pixels from (20, 50) to (80, 50) clears the alpha it covers and keeps the colour;
+		// ClearAlpha then sets alpha back to 1.
+		Color grey = new Color(0.75f, 0.75f, 0.75f, 1f);
+		var rt = new RenderTexture(100, 100, 0);
+		rt.Clear(grey);
+		RenderTexture.active = rt;
+		GLX.material_write_alpha.SetPass(0);
+		GL.PushMatrix();
+		GL.LoadPixelMatrix(0, 200, 0, 200);
+		GLX.DrawLine(new Vector3(40, 100, 0), new Vector3(160, 100, 0), 10, new Color(1, 1, 1, 0));
+		GL.PopMatrix();
+		var tex = new Texture2D(100, 100);
+		tex.ReadPixels(new Rect(0, 0, 100, 100), 0, 0);
+		Assert.Equal(new Color(0.75f, 0.75f, 0.75f, 0f), tex.GetPixel(50, 50));
+		Assert.Equal(new[] { 0f, 0f, 0f, 1f, 1f, 1f }, new[] { tex.GetPixel(50, 54), tex.GetPixel(17, 50), tex.GetPixel(82, 52), tex.GetPixel(50, 56), tex.GetPixel(14, 50), tex.GetPixel(86, 50) }.Select(c => c.a));
+		Assert.Equal(grey, tex.GetPixel(50, 90));
 		ClearAlpha clear = Make(typeof(ClearAlpha)).GetComponent<ClearAlpha>();
-		MethodInfo postRender = typeof(ClearAlpha).GetMethod("OnPostRender", Hidden);
-		postRender.Invoke(clear, null);
-		postRender.Invoke(clear, null);
-		Assert.NotNull(typeof(ClearAlpha).GetField("mat", Hidden).GetValue(clear));
-		Assert.Same(GLX.material_write_alpha, GLX.material_write_alpha);
-		Assert.NotSame(GLX.material_set_alpha, GLX.material_clear_alpha);
-		Assert.NotNull(GLX.material_coloured);
-		GLX.DrawLine(Vector3.zero, Vector3.zero, 5, Color.white);
-		GLX.DrawBox(new Rect(0, 0, 1, 1), Color.white);
-		GLX.DrawRect(new Rect(0, 0, 1, 1), Color.white);
+		typeof(ClearAlpha).GetMethod("OnPostRender", Hidden).Invoke(clear, null);
+		tex.ReadPixels(new Rect(0, 0, 100, 100), 0, 0);
+		RenderTexture.active = null;
+		Assert.Equal(grey, tex.GetPixel(50, 50));
 		Assert.Empty(Player.exceptions);
 	}
 }
