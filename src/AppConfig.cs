@@ -359,7 +359,7 @@ public class AppConfig : DataObject
 
     public int experience_to_level (double exp) {
         int level=0;
-        while (level<levels.Length && exp>=levels[level])
+        while (level<levels.Length-1 && exp>=levels[level])
             exp-=levels[level++];
         return level;
     }
@@ -368,7 +368,7 @@ public class AppConfig : DataObject
         int level=0;
         while (level<levels.Length && exp>=levels[level])
             exp-=levels[level++];
-        return levels[level]>0 ? (float)(exp/levels[level]) : 0f;
+        return level==levels.Length ? 1f : levels[level]>0 ? (float)(exp/levels[level]) : 0f;
     }
 
     public string membership_string (int level) {

@@ -16,8 +16,8 @@ public class AudioManager : MonoBehaviour
 	static GameObject instance {
 		get {
             if (null == _instance) {
-				// Created on first use; after a scene change destroys it, the cached sources refer
-				// to the destroyed object.
+				// Created on first use, and again after a scene change destroys it; Load then
+				// replaces the sources destroyed with it.
 				_instance = new GameObject("AudioManager", typeof(AudioManager));
             }
 			return _instance;
@@ -81,7 +81,7 @@ public class AudioManager : MonoBehaviour
 			_enableSound = value;
 			if(false == _enableSound) {
 				foreach (KeyValuePair<string, AudioSource> item in sources) {
-					item.Value.Stop();
+					if (null != item.Value) item.Value.Stop();
 				}
 			}
 		}
@@ -91,18 +91,18 @@ public class AudioManager : MonoBehaviour
 	{
 		if (!clips.ContainsKey(szClip))
             clips[szClip] = Resources.Load(szClip) as AudioClip;
-        if (!sources.ContainsKey(szClip))
+        if (!sources.ContainsKey(szClip) || null == sources[szClip])
             sources[szClip] = instance.AddComponent<AudioSource>();
 	}
 	
 	public static bool IsSoundPlaying(string szClip)
 	{
 		// Only Load adds to clips and sources, and it always adds to both, so a key present in
-		// clips is also in sources.
+		// clips is also in sources; a source destroyed by a scene change plays nothing.
 		if (!clips.ContainsKey(szClip))
             return false;
         
-        return sources[szClip].isPlaying;
+        return null != sources[szClip] && sources[szClip].isPlaying;
 	}
 	
 	public static void PlaySound(string szClip, bool bLoop = false)

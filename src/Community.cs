@@ -86,7 +86,8 @@ public static class Community
     }
 
     /// <summary>
-    /// Host for coroutines, since a static class cannot run them itself.
+    /// Host for coroutines, since a static class cannot run them itself; Pump makes it again after
+    /// a scene change destroys it.
     /// </summary>
     private static GameObject community = new GameObject("CommunityManager", typeof(EmptyMonoBehaviour));
     private static Queue<CommunityShareData> queue = new Queue<CommunityShareData>();
@@ -136,6 +137,8 @@ public static class Community
     {
         if (fShareTextDelegate != null)
             return;
+        if (null == community)
+            community = new GameObject("CommunityManager", typeof(EmptyMonoBehaviour));
         community.GetComponent<EmptyMonoBehaviour>().StartCoroutine(PumpQueue());
     }
 

@@ -32,9 +32,8 @@ public class Profiler : MonoBehaviour
     void Update()
     {
         frameCount++;
-        // Dividing by timeScale restores real time when the game is slowed, so fps follows
-        // rendering rather than game speed.
-        dt += Time.deltaTime / Time.timeScale;
+        // Real time, so fps follows rendering rather than game speed, even while paused.
+        dt += Time.unscaledDeltaTime;
         // Refreshes about five times a second, each reading over the frames since the last one.
         if (dt > 1.0f / updateRate)
         {

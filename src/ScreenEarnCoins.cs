@@ -291,12 +291,14 @@ public class ScreenEarnCoins : MonoBehaviour {
 			_chartboost = new GameObject("Chartboost", typeof(Chartboost));
 			Chartboost.setAutoCacheAds(true);
 		}
-		// The screen lock is released only by the dismiss, close, click, complete or load-failure
-		// callbacks.
+		// The screen lock is released by the dismiss, close, click, complete or load-failure
+		// callbacks, or at once while the video system is not initialized.
 		MainCanvas.screenLock.SetActive(true);
 		
 		if (!Chartboost.isInitialized()) {
 			ChartboostDialog("video system unavailable\nplease restart\nScratch Bling Pro");
+			MainCanvas.screenLock.SetActive(false);
+			return;
 		}
 
 		if (Chartboost.hasRewardedVideo(CBLocation.HomeScreen)) {
@@ -328,6 +330,7 @@ public class ScreenEarnCoins : MonoBehaviour {
 		Debug.Log(string.Format("didFailToLoadRewardedVideo: {0} at location {1}", error, location));
 		ChartboostDialog("Video not available.\nPlease try later.");
 		MainCanvas.screenLock.SetActive(false);
+		playAfterCache = false;
 	}
 
 	void didDismissRewardedVideo(CBLocation location) {

@@ -5,6 +5,7 @@ public class ScreenGamble: MonoBehaviour {
 
     private int _winnings;
     private int consecutiveGambleCount = 0;
+    private Coroutine fnSpinMoney;
     public int winnings {
 
         get {
@@ -16,11 +17,10 @@ public class ScreenGamble: MonoBehaviour {
         set {
 
             if (this.gameObject.activeSelf) {
-                // StopCoroutine by name only stops coroutines started by name, and SpinMoney below
-                // is started with an IEnumerator, so an earlier spin may still be running
-                // alongside the new one.
-                StopCoroutine("SpinMoney");
-                StartCoroutine(SpinMoney(_winnings, value, 20));
+                if (null != fnSpinMoney) {
+                    StopCoroutine(fnSpinMoney);
+                }
+                fnSpinMoney = StartCoroutine(SpinMoney(_winnings, value, 20));
             }
 
             // Assigned after the spin starts so the animation runs from the old value to the new

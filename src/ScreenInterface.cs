@@ -190,10 +190,10 @@ public class ScreenInterface : MonoBehaviour {
         if ((int)e.NewValue > (int)e.OldValue) {
             AudioManager.PlaySound("Audio/payout");
         }
-        // As in ScreenGamble, StopCoroutine by name does not stop a SpinMoney started with an
-        // IEnumerator, so animations started close together can overlap.
-        StopCoroutine("SpinMoney");
-        StartCoroutine(SpinMoney((int)e.OldValue, (int)e.NewValue, 30));
+        if (null != fnSpinMoney) {
+            StopCoroutine(fnSpinMoney);
+        }
+        fnSpinMoney = StartCoroutine(SpinMoney((int)e.OldValue, (int)e.NewValue, 30));
     }
 
     private void OnExperienceChanged(object sender, PropertyListenerArgs e) {
@@ -307,6 +307,8 @@ public class ScreenInterface : MonoBehaviour {
             StartCoroutine(UpdateTime());
         }
     }
+
+    private Coroutine fnSpinMoney;
 
     private System.Collections.IEnumerator SpinMoney(int src, int dst, int steps = 30) {
         int d = (src - dst) / steps;

@@ -265,6 +265,7 @@ public static class Shop
 		}
 		
 		Debug.Log("missing product: " + buyID);
+		purchaseDelegate = callback;
 		OnProductPurchased( false, storeID );
 
 	}

@@ -99,8 +99,8 @@ public static class TextInputHandler
             }
 
             case ("brinelor admin"): {
-                admin = true;
-                return "admin mode active";
+                admin = Debug.isDebugBuild;
+                return admin ? "admin mode active" : outString;
 			}
 		}
 		
@@ -143,7 +143,7 @@ public static class TextInputHandler
 				string output = string.Empty;
 				string value = "cheese";
 				for (int i = 0; i < 100; i++) {
-                    output += (value = LegacyCodeSystem.nextHelpCode(value) + " ");
+                    output += (value = LegacyCodeSystem.nextHelpCode(value)) + " ";
 				}
 				
 				Debug.Log(output);

@@ -36,8 +36,8 @@ public static class Utils
 	
 	public static void GetRandomBytes (byte[] bytes)
 	{
-		RandomNumberGenerator rng = RandomNumberGenerator.Create ();
-		rng.GetBytes (bytes);
+		using (RandomNumberGenerator rng = RandomNumberGenerator.Create ())
+			rng.GetBytes (bytes);
 	}
 	
 	public static string RandomHexBuffer (int num_bytes = 4)
@@ -115,6 +115,8 @@ public static class Utils
 		bool hasDictionaries = false;
 		for(int d = 0; d < array.Length; d++)
 		{
+			if (null == array[d])
+				return src;
 			if (!hasDoubles)
 				hasDoubles = (array[d].GetType() == typeof(double));
 			if (!hasInts)
@@ -127,7 +129,8 @@ public static class Utils
 				hasDictionaries = (array[d].GetType() == typeof(Dictionary<string,object>));
 		}
 
-		// Ints and doubles count as one kind; any other mix of kinds returns src unchanged.
+		// Ints and doubles count as one kind; any other mix of kinds, like a null above, returns src
+		// unchanged.
 		int typeCount = 0;
 		if (hasDoubles || hasInts)	typeCount += 1;
 		if (hasBools)				typeCount += 1;
@@ -323,7 +326,7 @@ public static class Utils
 	{		
 		if (arrayBytes == null)
 		{
-			return System.Text.Encoding.UTF8.GetBytes(string.Empty);
+			return null;
 		}
 		
 		MemoryStream ms = new MemoryStream();
@@ -356,8 +359,15 @@ public static class Utils
 	
 
 	
-	// Not thread safe
-	static GameObject URLManager = new GameObject ("URLManager", new System.Type[] { typeof (EmptyMonoBehaviour) });
+	// Not thread safe; made again after a scene change destroys it
+	static GameObject _URLManager = null;
+	static GameObject URLManager {
+		get {
+			if (null == _URLManager)
+				_URLManager = new GameObject ("URLManager", new System.Type[] { typeof (EmptyMonoBehaviour) });
+			return _URLManager;
+		}
+	}
 	/// <summary>
 	/// Gives the static URLManager object a MonoBehaviour, so GetComponent&lt;MonoBehaviour&gt;
 	/// finds one to run coroutines on.
@@ -376,7 +386,7 @@ public static class Utils
 
 	static void OpenURLSilentCallback (WWW www)
 	{
-		if (www.bytes == null)
+		if (www.bytes == null || null != www.error)
 			return;
 		
 		// The response body is read as UTF-8 and opened as the target URL.
@@ -413,5 +423,6 @@ public static class Utils
 		{
 			callback(www);
 		}
+		www.Dispose();
 	}
 }

@@ -233,6 +233,10 @@ public class CardTests
 		User.experience = 0;
 		Assert.Equal(5, User.unlockedLevel);
 		Assert.Equal(4, User.unlockedCards.Length);
+		// Past the last threshold: the top level, its bar full.
+		User.experience = L.Sum();
+		Assert.Equal(L.Length - 1, User.unlockedLevel);
+		Assert.Equal(1f, User.progress);
 	}
 
 	[Fact]

@@ -46,7 +46,10 @@ public class CommandsTests
 		Assert.Equal("game reset", Say("reset game"));
 		Assert.Equal(2000, u.money);
 		Assert.Equal(0, u.largestWin);
-		Assert.Equal("admin mode active", Say("brinelor admin"));
+		// A release build takes the admin phrase as any other text.
+		Assert.Equal("not a code", Say("brinelor admin"));
+		Assert.Equal("not a code", Say("coins"));
+		Assert.Equal(2000, u.money);
 		Assert.Empty(Player.exceptions);
 	}
 
@@ -59,7 +62,8 @@ public class CommandsTests
 		{
 			Options();
 			UserData u = Common.userData;
-			Say("brinelor admin");
+			Debug.isDebugBuild = true;
+			Assert.Equal("admin mode active", Say("brinelor admin"));
 			Assert.Equal("showing user data...", Say("show"));
 			Assert.Contains("TextTitle: user data", Harness.Run("show"));
 			Harness.Run(Ok);

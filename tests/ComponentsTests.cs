@@ -31,6 +31,7 @@ public class ComponentsTests
 		string[] tap = { "down 1000 40", "up 1000 40" };
 		Harness.Run(tap);
 		Assert.DoesNotContain("FPS", Harness.Run("wait 1", "show"));
+		Debug.isDebugBuild = true;
 		Harness.Run("tap ScreenInterface/ButtonOptions", "type brinelor admin", "enter", "type profiler", "enter");
 		Assert.Contains("Placeholder: profiler enabled", Harness.Run("show"));
 		Harness.Run(tap);

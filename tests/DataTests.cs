@@ -51,6 +51,8 @@ public class DataTests
 		const string price = "ItemCard01/PreviewArea/PriceTab/TextPrice: $150";
 		for (int i = 0; i < 30 && !Harness.Run("sleep 0.2", "show").Contains(price); i++) ;
 		Assert.Contains(price, Harness.Run("show"));
+		// As a scene change would: the next polls make the request object again.
+		UnityEngine.Object.DestroyImmediate(GameObject.Find("URLManager"));
 		foreach (string bad in new[] { "{\"cardData\":[", "{\"cardData\":7}" })
 		{
 			File.WriteAllText(file, bad);
@@ -129,6 +131,7 @@ public class DataTests
 		Same(new[] { 1.0, 2.5 }, h("[1,2.5]"));
 		Same(new[] { 1, 2 }, h("[1,2]"));
 		Same(new object[] { true, 1 }, h("[true,1]"));
+		Same(new object[] { 1, null }, h("[1,null]"));
 		Same(new[] { 1 }, ((Dictionary<string, object>[])h("[{\"x\":[1]}]"))[0]["x"]);
 		Same(new string[0], Utils.ChangeType(h("[]"), typeof(string[])));
 		Same(new int[0], Utils.ChangeType(null, typeof(int[])));

@@ -48,6 +48,8 @@ public static class Harness
 		UnityEngine.Purchasing.StandInStore.SetProducts();
 		UnityEngine.Purchasing.StandInStore.SetPurchaseOutcome(false);
 		Facebook.Unity.FB.StandInAppLink = string.Empty;
+		ChartboostSDK.Chartboost.StandInInitialized = true;
+		Debug.isDebugBuild = false;
 		UnityEngine.Random.InitState(seed);
 		log = new StringWriter();
 		Console.SetOut(log);

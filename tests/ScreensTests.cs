@@ -27,6 +27,10 @@ public class ScreensTests
 		Open();
 		string shown = Harness.Run("tap ScreenInterface/ButtonEarnCoins", "tap ScreenEarnCoins/ButtonOption1", "show");
 		Assert.Contains("Video not available. / Please try later.", shown);
+		ChartboostSDK.Chartboost.StandInInitialized = false;
+		shown = Harness.Run("tap ScreenPopup/PanelArea/gang1/btn1", "tap ScreenEarnCoins/ButtonOption1", "show");
+		Assert.Contains("video system unavailable", shown);
+		Assert.False(MainCanvas.screenLock.activeSelf);
 		Harness.Run("tap ScreenPopup/PanelArea/gang1/btn1", "tap ScreenEarnCoins/ButtonOption2", "tap ScreenEarnCoins/ButtonOption3", "wait 2");
 		Assert.Contains("OpenURL: " + Common.appConfig.facebook_url, Harness.log.ToString());
 		Assert.Contains("OpenURL: " + Common.appConfig.sponsorURL, Harness.log.ToString());
@@ -85,5 +89,10 @@ public class ScreensTests
 		Assert.Contains("ToggleMusic/Text: MUSIC ON", shown);
 		Assert.True(MusicPlaying);
 		Assert.True(AudioManager.enableSound);
+		// As a scene change would: the next sound makes the manager and its source again.
+		Common.userData.money += 100;
+		UnityEngine.Object.DestroyImmediate(GameObject.Find("AudioManager"));
+		Common.userData.money += 100;
+		Assert.Contains(GameObject.Find("AudioManager").GetComponents<AudioSource>(), s => s.isPlaying);
 	}
 }

@@ -47,6 +47,9 @@ public class ServicesTests
 		Assert.Equal(0, Common.userData.purchases);
 		Assert.False(Badge);
 		Assert.False(MainCanvas.screenLock.activeSelf);
+		bool? told = null;
+		Shop.BuyProduct("buy1", (ok, id) => told = ok);
+		Assert.False(told);
 	}
 
 	[Fact]
@@ -81,6 +84,8 @@ public class ServicesTests
 	public void SharesPostOneAtATimeAndPayTheirBonus()
 	{
 		Harness.Play();
+		// As a scene change would: the first share makes the coroutine host again.
+		UnityEngine.Object.DestroyImmediate(GameObject.Find("CommunityManager"));
 		DisplayMessage.ShowWinBonus("AWESOMENESS", "BIG WIN", 5000, 300);
 		Harness.Run("tap ScreenPopupWin/PanelArea/ButtonShare");
 		DisplayMessage.ShowLevelBonus(2, 0, 200);

@@ -1,5 +1,6 @@
 // Stand-in for the Chartboost Unity SDK (ChartboostSDK.Chartboost, CBLocation, CBImpressionError; the other enums are in
-// src/ChartboostSDK): initialized, but no ad ever loads, so caching or showing a rewarded video raises didFailToLoadRewardedVideo.
+// src/ChartboostSDK): initialized unless a test says not (then caching and showing do nothing), but no ad ever loads, so caching
+// or showing a rewarded video raises didFailToLoadRewardedVideo.
 using System;
 using UnityEngine;
 
@@ -23,14 +24,15 @@ namespace ChartboostSDK
 		public static event Action<CBLocation, int> didCompleteRewardedVideo;
 
 		public static void setAutoCacheAds(bool autoCacheAds) {}
-		public static bool isInitialized() { return true; }
+		public static bool StandInInitialized = true;
+		public static bool isInitialized() { return StandInInitialized; }
 		public static bool hasRewardedVideo(CBLocation location) { return false; }
 		public static void cacheRewardedVideo(CBLocation location) { NoAd(location); }
 		public static void showRewardedVideo(CBLocation location) { NoAd(location); }
 
 		static void NoAd(CBLocation location)
 		{
-			if (didFailToLoadRewardedVideo != null) didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
+			if (StandInInitialized && didFailToLoadRewardedVideo != null) didFailToLoadRewardedVideo(location, CBImpressionError.NoAdFound);
 		}
 	}
 }

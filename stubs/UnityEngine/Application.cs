@@ -43,6 +43,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
+		// A development build when the environment variable DEVELOPMENT_BUILD is 1; else a release build.
+		public static bool isDebugBuild = Environment.GetEnvironmentVariable("DEVELOPMENT_BUILD") == "1";
 		public static void Log(object message) { Console.WriteLine(message ?? "Null"); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + (message ?? "Null")); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + (message ?? "Null")); }
@@ -114,7 +116,7 @@ namespace UnityEngine
 
 	// Fetches for real, on this machine only: http(s) requests go to WWW.server (the environment variable
 	// WWW_SERVER, else http://127.0.0.1:8000) with their path and query kept; file URLs are read as they are.
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		public static string server = Environment.GetEnvironmentVariable("WWW_SERVER") ?? "http://127.0.0.1:8000";
@@ -145,6 +147,8 @@ namespace UnityEngine
 				done = true;
 			});
 		}
+
+		public void Dispose() { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
