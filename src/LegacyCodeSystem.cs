@@ -24,7 +24,7 @@ public static class LegacyCodeSystem
 
     public static string makeHelpCode( uint _data, string _helpCode, uint _hash= 0U )
     {
-        return makeCode(_data, VelveBex.decode(_helpCode), HELP_MASK, _hash );
+        return makeCode(_data, Base26.decode(_helpCode), HELP_MASK, _hash );
     }
     public static uint helpCodeValue( string _code, uint _hash = 0U )
     {
@@ -32,14 +32,14 @@ public static class LegacyCodeSystem
     }
     public static string nextHelpCode( string _helpCode= null )
     {
-        return VelveBex.encode(Utils.SRAND((uint)(_helpCode == null ? Utils.TimeUTC : (int)VelveBex.decode(_helpCode))) & HELP_MASK, 6);
+        return Base26.encode(Utils.SRAND((uint)(_helpCode == null ? Utils.TimeUTC : (int)Base26.decode(_helpCode))) & HELP_MASK, 6);
     }
 
     public static bool isTimeCode( string _code, uint _hash=0U, uint _numHours=2160U ) // 90 days
     {
         // decompress the code information
-        uint seed  = VelveBex.decode( _code.Substring(4,6) );
-        uint data  = VelveBex.decode( _code.Substring(0,4) );
+        uint seed  = Base26.decode( _code.Substring(4,6) );
+        uint data  = Base26.decode( _code.Substring(0,4) );
         seed = (seed ^ _hash) & TIME_MASK;
         data = (data ^ _hash) & DATA_MASK;
         uint rand = randomise(data);
@@ -57,13 +57,13 @@ public static class LegacyCodeSystem
     public static bool isHelpCode( string _code, string _helpCode, uint _hash = 0U )
     {
         // decompress the code information
-        uint seed= VelveBex.decode( _code.Substring(4,6) );
-        uint data= VelveBex.decode( _code.Substring(0,4) );
+        uint seed= Base26.decode( _code.Substring(4,6) );
+        uint data= Base26.decode( _code.Substring(0,4) );
         seed = (seed ^ _hash) & HELP_MASK;
         data = (data ^ _hash) & DATA_MASK;
         uint r = randomise(data);
         seed= (seed ^ r) & HELP_MASK;
-        uint ss= VelveBex.decode( _helpCode );
+        uint ss= Base26.decode( _helpCode );
         uint ssRandom= randomise(ss) & HELP_MASK;
         if ( seed == ssRandom ) return true;
         return false;
@@ -72,8 +72,8 @@ public static class LegacyCodeSystem
     private static uint codeValue( string _code, uint SEED_MASK= 0U, uint _hash = 0U )
     {
         // decompress the code information
-        uint seed= VelveBex.decode( _code.Substring(4,6) );
-        uint data= VelveBex.decode( _code.Substring(0,4) );
+        uint seed= Base26.decode( _code.Substring(4,6) );
+        uint data= Base26.decode( _code.Substring(0,4) );
         seed = (seed ^ _hash) & SEED_MASK;
         data = (data ^ _hash) & DATA_MASK;
         uint rand= randomise(data);
@@ -91,8 +91,8 @@ public static class LegacyCodeSystem
         seed = (seed ^ _hash) & SEED_MASK;
 
         // generate a string from the two encoded numbers
-        string strData= VelveBex.encode(data,4);
-        string strSeed= VelveBex.encode(seed,6);
+        string strData= Base26.encode(data,4);
+        string strSeed= Base26.encode(seed,6);
         return strData+ strSeed;
     }
 

@@ -1,6 +1,6 @@
 using System.Text;
 
-public static class VelveBex
+public static class Base26
 {
 	/// <summary>
 	/// Digits a to z stand for 0 to 25, most significant first: 27 gives "bb" and 0 gives "a".
