@@ -146,10 +146,10 @@ public static class GLX
     {
         DrawCircle(v0, radius, color);
         DrawCircle(v1, radius, color);
-        Vector3 swap = v1 - v0;
+        Vector3 direction = v1 - v0;
         // Turning the direction 90 degrees in XY gives the side offset. Equal end points give a
         // zero offset.
-        Vector3 cw = new Vector3(-swap.y, swap.x, 0f).normalized * radius;
+        Vector3 cw = new Vector3(-direction.y, direction.x, 0f).normalized * radius;
         GL.Begin(GL.QUADS);
         GL.Color(color);
         GL.Vertex3(v0.x + cw.x, v0.y + cw.y, v0.z);

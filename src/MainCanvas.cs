@@ -118,14 +118,13 @@ public class MainCanvas : MonoBehaviour
 		transform.Find("Layout").gameObject.SetActive(true);
 		
 		// create pointer down handler
-		EventTrigger.Entry pointerUp = new EventTrigger.Entry();
-		// Despite the variable name, this fires on PointerDown. Any press the canvas receives
-		// broadcasts OnResetUI.
-		pointerUp.eventID = EventTriggerType.PointerDown;
-		pointerUp.callback.AddListener((eventData) => { OnTouch(eventData); });
+		EventTrigger.Entry pointerDown = new EventTrigger.Entry();
+		// Any press the canvas receives broadcasts OnResetUI.
+		pointerDown.eventID = EventTriggerType.PointerDown;
+		pointerDown.callback.AddListener((eventData) => { OnTouch(eventData); });
 		// add down event handler
 		EventTrigger trigger = gameObject.AddComponent<EventTrigger>();
-		trigger.triggers.Add(pointerUp);
+		trigger.triggers.Add(pointerDown);
 	}
 	
 	private void OnTouch(BaseEventData e)

@@ -91,11 +91,11 @@ public class ScreenCard : MonoBehaviour
     {
         // Pending messages are shown one at a time; each close calls Pump again, and only when
         // none remain is a new card dealt.
-        GameObject iCallback = DisplayMessage.Pump();
+        GameObject iPopup = DisplayMessage.Pump();
 
-        if (null != iCallback)
+        if (null != iPopup)
         {
-            iCallback.AddEventListener("OnClose", OnPopupClosed);
+            iPopup.AddEventListener("OnClose", OnPopupClosed);
             return;
         }
 

@@ -9,7 +9,7 @@ public class ScreenHighLow: MonoBehaviour {
     private Sprite[] cards = new Sprite[14];
     private Sprite card_reverse;
 
-    private bool gamble;
+    private bool gambleHigh;
 
     void Awake() {
         card_reverse = Resources.Load<Sprite>("Textures/playing_cards/playing_card_0015");
@@ -41,7 +41,7 @@ public class ScreenHighLow: MonoBehaviour {
     }
 
     private void OnClickedGambleLow() {
-        gamble = false;
+        gambleHigh = false;
         EnableUI = false;
         AudioManager.PlayOneShot("Audio/piab_click");
         this.DispatchEvent("play");
@@ -55,7 +55,7 @@ public class ScreenHighLow: MonoBehaviour {
     }
 
     private void OnClickedGambleHigh() {
-        gamble = true;
+        gambleHigh = true;
         EnableUI = false;
         AudioManager.PlayOneShot("Audio/piab_click");
         this.DispatchEvent("play");
@@ -118,10 +118,10 @@ public class ScreenHighLow: MonoBehaviour {
 
         AudioManager.PlayOneShot("Audio/cardSlide" + Random.Range(1, 5));
 
-        // gamble ^ win is true when the player's card must be lower, so the dealer card is 3..13
+        // gambleHigh ^ win is true when the player's card must be lower, so the dealer card is 3..13
         // to leave room below; otherwise 2..12 leaves room above. The bounds keep the two cards
         // from ever matching.
-        int card = ((gamble ^ win) ? Random.Range(3, 14) : Random.Range(2, 13));
+        int card = ((gambleHigh ^ win) ? Random.Range(3, 14) : Random.Range(2, 13));
         transform.Find("ImageCardDealer").GetComponent<Image>().sprite = cards[card];
 
         yield return new WaitForSeconds(0.8f);
@@ -130,7 +130,7 @@ public class ScreenHighLow: MonoBehaviour {
 
         // Random.Range with ints excludes the upper bound, so a lower card is 2..card-1 and a
         // higher card is card+1..13.
-        card = ((gamble ^ win) ? Random.Range(2, card) : Random.Range(card + 1, 14));
+        card = ((gambleHigh ^ win) ? Random.Range(2, card) : Random.Range(card + 1, 14));
         transform.Find("ImageCardPlayer").GetComponent<Image>().sprite = cards[card];
 
         yield return new WaitForSeconds(0.5f);

@@ -29,7 +29,7 @@ public class ScreenInterface : MonoBehaviour {
         progress = Common.userData.progress;
         level = Common.userData.unlockedLevel;
         // Shows the paying-customer badge once at least one purchase has been made.
-        detector = Common.userData.purchases > 0;
+        payingCustomer = Common.userData.purchases > 0;
 
         Common.userData.addPropertyListener("collectMultiple", OnCollectMultipleChanged);
         Common.userData.addPropertyListener("membershipLevel", OnMembershipLevelChanged);
@@ -126,7 +126,7 @@ public class ScreenInterface : MonoBehaviour {
         }
     }
 
-    private bool detector {
+    private bool payingCustomer {
 
         set {
             transform.Find("ImagePayingCustomer").gameObject.SetActive(value);
@@ -212,7 +212,7 @@ public class ScreenInterface : MonoBehaviour {
     }
 
     private void OnPurchaseMade(object sender, PropertyListenerArgs e) {
-        detector = (int)e.NewValue > 0;
+        payingCustomer = (int)e.NewValue > 0;
     }
 
 

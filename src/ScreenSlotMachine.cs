@@ -105,9 +105,9 @@ public class ScreenSlotMachine : MonoBehaviour {
     }
     AudioManager.PlaySound( "Audio/reel_spinning", true );
     do {
-      int fStoppedReels = 0;
+      int nStoppedReels = 0;
       for( i=0; i<3; i++ ) {
-        if( 0 >= fOffset[i] ) { fStoppedReels += 1; continue; }
+        if( 0 >= fOffset[i] ) { nStoppedReels += 1; continue; }
         fOffset[i] -= Time.deltaTime * 3;
         Transform t = transform.Find("Reel"+(i+1)+"/ImageBlurred");
         if( 0 >= fOffset[i] ) {
@@ -118,7 +118,7 @@ public class ScreenSlotMachine : MonoBehaviour {
         }
       }
       // Yields every frame until all three reels have stopped.
-      if( 3 > fStoppedReels ) { yield return null; } else break;
+      if( 3 > nStoppedReels ) { yield return null; } else break;
     } while(true);
     AudioManager.StopSound( "Audio/reel_spinning" );
     // award winnings

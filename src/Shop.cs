@@ -150,9 +150,9 @@ public static class Shop
 		}
 
 
-		public void OnPurchaseFailed( Product i, PurchaseFailureReason p )
+		public void OnPurchaseFailed( Product product, PurchaseFailureReason reason )
 		{
-			OnProductPurchased(false, i.definition.id );
+			OnProductPurchased(false, product.definition.id );
 		}
 	}
 
