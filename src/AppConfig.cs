@@ -380,9 +380,7 @@ public class AppConfig : DataObject
     }
 	
 	public int getRandomCoinBonus(int max=2500, int min=0) {
-		int val = Mathf.Clamp(UnityEngine.Random.Range(min,max)/100*100, min_coin_bonus, max_coin_bonus);
-		
-		return val;
+		return Mathf.Clamp(UnityEngine.Random.Range(min,max)/100*100, min_coin_bonus, max_coin_bonus);
 	}
 	
 	public int getRandomShareBonus(int max=2500, int min=0) {

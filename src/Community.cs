@@ -61,9 +61,8 @@ public static class Community
         {
             // Unity's int Range excludes the upper bound, so codes last 24 to 83 hours.
             int valid_hours = UnityEngine.Random.Range(24,84);
-            int bonus = _redeemBonus;
-            bonusInfo = UString.formatMoney(bonus, 0) + " bonus post (valid for " + valid_hours.ToString() + " hours. note: bonuses can only be collected once)";
-            url = "code="+Common.userData.generateCoinGiftCode(bonus, valid_hours);
+            bonusInfo = UString.formatMoney(_redeemBonus, 0) + " bonus post (valid for " + valid_hours.ToString() + " hours. note: bonuses can only be collected once)";
+            url = "code="+Common.userData.generateCoinGiftCode(_redeemBonus, valid_hours);
             // The screen stays locked until the post callback.
             if (!bSilent)
                 MainCanvas.screenLock.SetActive(true);

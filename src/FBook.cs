@@ -249,7 +249,7 @@ public static class FBook
 			Debug.Log("Applink URL: " + result.TargetUrl);
 			if( fAppLinkCheckDelegate != null ) 
 			{
-				fAppLinkCheckDelegate( result.TargetUrl.ToString() );
+				fAppLinkCheckDelegate( result.TargetUrl );
 			}
 			fAppLinkCheckDelegate = null;
 		}

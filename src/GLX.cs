@@ -36,7 +36,7 @@ public static class GLX
         material.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.Zero);
         material.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.SrcColor);
         material.SetInt("_Cull", (int)UnityEngine.Rendering.CullMode.Off);
-        material.SetInt("_ZWrite", (int)0);
+        material.SetInt("_ZWrite", 0);
         material.SetInt("_ZTest", (int)UnityEngine.Rendering.CompareFunction.Always);
         return material;
     }
@@ -67,7 +67,7 @@ public static class GLX
         material.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
         material.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.One);
         material.SetInt("_Cull", (int)UnityEngine.Rendering.CullMode.Off);
-        material.SetInt("_ZWrite", (int)0);
+        material.SetInt("_ZWrite", 0);
         material.SetInt("_ZTest", (int)UnityEngine.Rendering.CompareFunction.Always);
         return material;
     }
@@ -97,7 +97,7 @@ public static class GLX
         material.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha);
         material.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.Zero);
         material.SetInt("_Cull", (int)UnityEngine.Rendering.CullMode.Off);
-        material.SetInt("_ZWrite", (int)0);
+        material.SetInt("_ZWrite", 0);
         material.SetInt("_ZTest", (int)UnityEngine.Rendering.CompareFunction.Always);
         return material;
     }

@@ -62,7 +62,7 @@ public class ScreenHighLow: MonoBehaviour {
         StartCoroutine(Deal());
 
         ColorBlock cb = transform.Find("ButtonGambleHigh").GetComponent<Button>().colors;
-        cb.disabledColor = new Color(0.85f, 0.85f, 0.85f); ;
+        cb.disabledColor = new Color(0.85f, 0.85f, 0.85f);
         transform.Find("ButtonGambleHigh").GetComponent<Button>().colors = cb;
     }
 

@@ -82,9 +82,7 @@ public class ScreenMain : MonoBehaviour {
 		GameObject template = content.Find("ItemTemplate").gameObject;
 		// Detach the template so it is not counted as content, and destroy it after cloning.
 		template.transform.SetParent(null);
-		template.transform.Find("PreviewArea/PriceTab").
-
-		gameObject.SetActive(false);
+		template.transform.Find("PreviewArea/PriceTab").gameObject.SetActive(false);
 		template.transform.Find("PreviewArea/LevelLock").gameObject.SetActive(false);
 		Rect size = template.transform.Find("PreviewArea").GetComponent<RectTransform>().rect;
 
@@ -96,7 +94,7 @@ public class ScreenMain : MonoBehaviour {
 		int i = 0;
 
 		foreach(KeyValuePair<int, Card> pair in CardFactory.cards) {
-			GameObject item = GameObject.Instantiate(template, content) as GameObject;
+			GameObject item = GameObject.Instantiate(template, content);
 			item.GetComponent<Image>().sprite = sprite;
 			item.transform.Find("LoadingText").gameObject.SetActive(true);
 			item.name = "ItemCard"+pair.Key.ToString("00");

@@ -40,7 +40,7 @@ public class ScreenSlotMachine : MonoBehaviour {
   }
   
   void onActivate (EventListenerArgs e=null) {
-    if ((UnityEngine.Object)null != MainCanvas.screenGamble) {
+    if (null != MainCanvas.screenGamble) {
       transform.Find("ButtonGamble").GetComponent<Button>().interactable = (0 != MainCanvas.screenGamble.GetComponent<ScreenGamble>().winnings);
     }
   }

@@ -126,9 +126,7 @@ public static class Shop
 		public void OnInitialized( IStoreController controller, IExtensionProvider extensions )
 		{
 			storeController = controller;
-			var all = storeController.products.all;
-			
-			foreach (var product in all)
+			foreach (var product in storeController.products.all)
 			{
 				if( product.availableToPurchase ) products[ product.definition.id ] = product;
 			}

@@ -54,8 +54,7 @@ public static class TextInputHandler
             }
 			
             case ("show membership"): {
-				string memberString = UString.ToTitleCase(Common.appConfig.membership_string(Common.userData.membershipLevel));
-				return "Membership: " + memberString;
+				return "Membership: " + UString.ToTitleCase(Common.appConfig.membership_string(Common.userData.membershipLevel));
             }
 			
 			case ("show max win"): {
