@@ -23,15 +23,15 @@ public class ScreenSlotMachine : MonoBehaviour {
   void Start() {
     MainCanvas.screenGamble.AddEventListener( "OnDisable", onDeactivate );
     MainCanvas.screenCard.AddEventListener( "OnDisable", onDeactivate );
-    for( int c = 1; c <= 3; c++ ) {
+    for( int position = 1; position <= 3; position++ ) {
       // Symbols come from 1 up to Length-1, so sprite 0 is never shown.
       int nLastSymbol = UnityEngine.Random.Range( 1, symbols.Length );
-      for( int p = 1; p <= 3; p++ ) {
-        setReelPositionSymbol( p, c, ( c != 2 ) ? UnityEngine.Random.Range( 1, symbols.Length ) : nLastSymbol );
+      for( int reel = 1; reel <= 3; reel++ ) {
+        setReelPositionSymbol( reel, position, ( position != 2 ) ? UnityEngine.Random.Range( 1, symbols.Length ) : nLastSymbol );
         // Keeps the symbol within 1 to Length-1. From the second step on, the offset is at most
         // Length-2, so adjacent middle symbols never repeat. With Length 6, n=5 and r=3, the
         // result is 3.
-        nLastSymbol = ( nLastSymbol + UnityEngine.Random.Range( 1, symbols.Length - Mathf.Clamp(p-1,0,1) ) - 1 ) % (symbols.Length-1) + 1;
+        nLastSymbol = ( nLastSymbol + UnityEngine.Random.Range( 1, symbols.Length - Mathf.Clamp(reel-1,0,1) ) - 1 ) % (symbols.Length-1) + 1;
       }
     }
     for( int ix=0; ix<3; ix++ ) {
@@ -84,13 +84,13 @@ public class ScreenSlotMachine : MonoBehaviour {
     // The result is chosen before the spin, and the animation only presents it.
     int key = getMultiplier();
     // pre-set our prize to spin for
-    for( int c = 1; c <= 3; c++ ) {
+    for( int position = 1; position <= 3; position++ ) {
       int nLastSymbol = UnityEngine.Random.Range( 1, symbols.Length );
-      for( int p = 1; p <= 3; p++ ) {
+      for( int reel = 1; reel <= 3; reel++ ) {
         // A nonzero key puts the same symbol in the middle position of all three reels as the
         // winning line.
-        setReelPositionSymbol( p, c, ( c != 2 ) ? UnityEngine.Random.Range( 1, symbols.Length ) : ( ( key != 0 ) ? key : nLastSymbol ) );
-        nLastSymbol = ( nLastSymbol + UnityEngine.Random.Range( 1, symbols.Length - Mathf.Clamp(p-1,0,1) ) - 1 ) % (symbols.Length-1) + 1;
+        setReelPositionSymbol( reel, position, ( position != 2 ) ? UnityEngine.Random.Range( 1, symbols.Length ) : ( ( key != 0 ) ? key : nLastSymbol ) );
+        nLastSymbol = ( nLastSymbol + UnityEngine.Random.Range( 1, symbols.Length - Mathf.Clamp(reel-1,0,1) ) - 1 ) % (symbols.Length-1) + 1;
       }
     }
     // Each reel stops at least 0.5 units after the one before it. At 3 units per second, the first
